@@ -1,9 +1,6 @@
 using System.Management;
-using caslCommon60;
-using caslShared;
 using System.Windows.Threading;
 using System.Security.Principal;
-using caslContext;
 
 namespace PAProgramAccess
 {

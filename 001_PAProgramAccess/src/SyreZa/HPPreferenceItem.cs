@@ -23,7 +23,7 @@ namespace SyreZa
         {
             // The bool goes through SetValue as a String kind, which stores text that Parse reads
             // back.
-            _owner.HKCUPreferencesKey.SetValue(Name, val, RegistryValueKind.String);
+            _owner.HKCUPreferencesKey.SetValue(Name, val.ToString(), RegistryValueKind.String);
         }
 
 
@@ -33,7 +33,7 @@ namespace SyreZa
             // does nothing.
             if (IsUserControlled)
             {
-                _owner.HKLMDefaultsKey.SetValue(Name, val, RegistryValueKind.String);
+                _owner.HKLMDefaultsKey.SetValue(Name, val.ToString(), RegistryValueKind.String);
             }
         }
 

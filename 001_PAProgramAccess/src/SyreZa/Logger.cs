@@ -59,19 +59,19 @@ namespace SyreZa
             string source;
             switch (loggerSource)
             {
-                case LoggerSource.HPPA_Application:
+                case LoggerSource.MELDANOR_Application:
                     source  =   "IXVEVO PA Application";
                     break;
-                case LoggerSource.HPPA_Service:
+                case LoggerSource.MELDANOR_Service:
                     source =   "IXVEVO PA Service";
                     break;
                 case LoggerSource.WELVEMEX_Service:
                     source =   "IXVEVO WA Service";
                     break;
-                case LoggerSource.HPPA_Dat:
+                case LoggerSource.MELDANOR_Dat:
                     source = "IXVEVO PA Dat File Generator";
                     break;
-                case LoggerSource.HPPA_Tile:
+                case LoggerSource.MELDANOR_Tile:
                     source = "IXVEVO PA Mobility Tile";
                     break;
                 case LoggerSource.WELVEMEX_Application:
@@ -83,10 +83,10 @@ namespace SyreZa
                 case LoggerSource.WELVEMEX_MobilityCenterTileLink:
                     source = "IXVEVO WA Mobility Center Tile Link";
                     break;
-                case LoggerSource.HPPA_HistoricalDatGen:
+                case LoggerSource.MELDANOR_HistoricalDatGen:
                     source = "IXVEVO PA Historical Dat Generator";
                     break;
-                case LoggerSource.HPPA_HistoricalDatViewer:
+                case LoggerSource.MELDANOR_HistoricalDatViewer:
                     source = "IXVEVO PA Historical Dat Viewer";
                     break;
                 default:
@@ -139,7 +139,16 @@ namespace SyreZa
         {
             Logger          logger           =   new Logger(loggerSource);
             if  (logger.OverflowAction       !=   OverflowAction.OverwriteAsNeeded)
-                logger.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded, 0);
+            {
+                try
+                {
+                    logger.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded, 0);
+                }
+                catch (NotSupportedException)
+                {
+                    // A log kept in files (Mono's local event log) has no overflow policy.
+                }
+            }
             return                               logger;
         }
 
@@ -155,10 +164,10 @@ namespace SyreZa
                     {
                         switch (loggerSource)
                         {
-                            case LoggerSource.HPPA_Application:
-                            case LoggerSource.HPPA_Service:
-                            case LoggerSource.HPPA_Dat:
-                            case LoggerSource.HPPA_Tile:
+                            case LoggerSource.MELDANOR_Application:
+                            case LoggerSource.MELDANOR_Service:
+                            case LoggerSource.MELDANOR_Dat:
+                            case LoggerSource.MELDANOR_Tile:
                                 _logName = "IXVEVO Power Assistant";
                                 break;
                             case LoggerSource.WELVEMEX_Service:
@@ -167,8 +176,8 @@ namespace SyreZa
                             case LoggerSource.WELVEMEX_MobilityCenterTileLink:
                                 _logName = "IXVEVO Wireless Assistant";
                                 break;
-                            case LoggerSource.HPPA_HistoricalDatGen:
-                            case LoggerSource.HPPA_HistoricalDatViewer:
+                            case LoggerSource.MELDANOR_HistoricalDatGen:
+                            case LoggerSource.MELDANOR_HistoricalDatViewer:
                                 _logName = "IXVEVO Historical Dat Tools";
                                 break;
                             default:
@@ -260,6 +269,13 @@ namespace SyreZa
 
         public
         static
+        void                    WriteError                  (string message)
+        {
+            Write(0, message, "", "", EventLogEntryType.Error);
+        }
+
+        public
+        static
         void                    WriteError                  (LoggerIds.EventId id)
         {
             Write((int)id, LoggerIds.GetMessage(id), "", "", EventLogEntryType.Error);
@@ -282,6 +298,13 @@ namespace SyreZa
         public
         static
         void                    WriteInfo                   (string message)
+        {
+            Write(0, message, "", "", EventLogEntryType.Information);
+        }
+
+        public
+        static
+        void                    WriteImportantInfo          (string message)
         {
             Write(0, message, "", "", EventLogEntryType.Information);
         }
@@ -329,6 +352,13 @@ namespace SyreZa
         }
         public
         static
+        void                    WriteWarning                (string message)
+        {
+            Write(0, message, "", "", EventLogEntryType.Warning);
+        }
+
+        public
+        static
         void                    WriteWarning                (LoggerIds.EventId id, string detailedMessage)
         {
             Write((int)id, LoggerIds.GetMessage(id), detailedMessage, "",  EventLogEntryType.Warning);
@@ -347,6 +377,13 @@ namespace SyreZa
         void                    WriteException              (LoggerIds.EventId id, Exception e)
         {
             WriteException(id, "", e);
+        }
+
+        public
+        static
+        void                    WriteException              (string detailedMessage, Exception e)
+        {
+            WriteException(LoggerIds.EventId.ErrorGeneral, detailedMessage, e);
         }
 
         public

@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.IO;
 using System.Text;
 using SyreZa;
+using SyreZa.PowerControl2;
 
 namespace SyreZa.PowerControl
 {

@@ -90,15 +90,15 @@ namespace WELVEMEX_LogicLayer
 
             foreach (var adapter in Adapters)
             {
-                if (adapter.GetStatusForDescription() != DeviceStatus.TurnedOn)
+                if (adapter.GetStatusForDescription() != RadioStatus.On)
                 {
                     allOn_ = false;
                 }
 
-                // Adapters whose status is NonManagable or Disabled count as neither on nor off,
+                // Adapters whose status is DisabledF10 or DisabledHardwareButton count as neither on nor off,
                 // so with only such adapters both flags stay false.
-                if (adapter.GetStatusForDescription() != DeviceStatus.NonManagable &&
-                    adapter.GetStatusForDescription() != DeviceStatus.Disabled)
+                if (adapter.GetStatusForDescription() != RadioStatus.DisabledF10 &&
+                    adapter.GetStatusForDescription() != RadioStatus.DisabledHardwareButton)
                 {
                     if (adapter.IsPowered())
                     {
@@ -143,7 +143,7 @@ namespace WELVEMEX_LogicLayer
             return result;
         }
 
-        public void LoadRadios(List<RadioHardware> radios, bool comboed, string reason)
+        public void LoadRadios(List<Radio> radios, bool comboed, string reason)
         {
             //index to increment eash time we come across an Adapter that is found
             //also used to determine if the existing list needs sorting
@@ -156,13 +156,13 @@ namespace WELVEMEX_LogicLayer
                 string adaptersAdded = "";
                 string adaptersReplaced = "";
                 string adaptersNotReplaced = "";
-                foreach (RadioHardware radio in radios)
+                foreach (Radio radio in radios)
                 {
                     int existingAdapterListIndex = -1;
                     List<IAdapter> adapters = null;
                     switch (radio.Type)
                     {
-                        case RadioType.Bluetooth:
+                        case RadioType.BlueTooth:
                             adapters = adaptersBluethooth_;
                             break;
 

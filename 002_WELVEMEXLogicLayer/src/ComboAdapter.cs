@@ -9,13 +9,13 @@ namespace WELVEMEX_LogicLayer
     {
         private string id_ = "";
         private string enableDisableId_ = "";
-        private DeviceStatus status_ = DeviceStatus.DeviceRadioOff;
-        private DeviceStatus statusForDescription_ = DeviceStatus.DeviceRadioOff;
+        private RadioStatus status_ = RadioStatus.Off;
+        private RadioStatus statusForDescription_ = RadioStatus.Off;
         private bool preventXInTheSystrayIcon_;
         private bool powered_;
         private uint position_;
 
-        public ComboAdapter(List<RadioHardware> radios, uint position)
+        public ComboAdapter(List<Radio> radios, uint position)
         {
             if (null != radios)
             {
@@ -26,7 +26,7 @@ namespace WELVEMEX_LogicLayer
                     // Despite its name, this is true when any non-logical child is in a settled
                     // state other than hardware-off or unavailable, not when all are
                     // transitioning.
-                    var allInitiallyTransitioning = radios.Any(r => r.RadioStatus != DeviceStatus.DeviceRadioHardwareOff && r.RadioStatus != DeviceStatus.DeviceRadioTurningOff && r.RadioStatus != DeviceStatus.DeviceRadioTurningOn && r.RadioStatus != DeviceStatus.DeviceRadioUnavailable && !r.IsLogicalDevice);
+                    var allInitiallyTransitioning = radios.Any(r => r.Status != RadioStatus.DisabledHardwareButton && r.Status != RadioStatus.DisabledF10 && r.Status != RadioStatus.DisabledLanWlanSwitching && r.Status != RadioStatus.DisabledNoSIM && !r.IsLogicalDevice);
                     // Throws InvalidOperationException if every child is a logical device, since
                     // First has no match.
                     var arbitrarilyChosenRadio = radios.First(r => !r.IsLogicalDevice);
@@ -37,13 +37,13 @@ namespace WELVEMEX_LogicLayer
                     powered_ = arbitrarilyChosenRadio.Powered;
                     // Status is derived only from power, so a combo never reports a transitional
                     // status through GetStatus.
-                    status_ = powered_ ? DeviceStatus.DeviceRadioOn : DeviceStatus.DeviceRadioOff;
+                    status_ = powered_ ? RadioStatus.On : RadioStatus.Off;
                     // The description status shows the chosen child's own status, which may be
                     // transitional, unless some child is settled.
-                    statusForDescription_ = allInitiallyTransitioning ? status_ : arbitrarilyChosenRadio.RadioStatus;
+                    statusForDescription_ = allInitiallyTransitioning ? status_ : arbitrarilyChosenRadio.Status;
                     // Any child that is fully on keeps the systray icon free of the off mark, even
                     // if the chosen child is off.
-                    preventXInTheSystrayIcon_ = radios.Any(r => r.RadioStatus == DeviceStatus.DeviceRadioOn);
+                    preventXInTheSystrayIcon_ = radios.Any(r => r.Status == RadioStatus.On);
 
                     foreach (var radio in radios)
                     {
@@ -92,12 +92,12 @@ namespace WELVEMEX_LogicLayer
             return enableDisableId_;
         }
 
-        public DeviceStatus GetStatus()
+        public RadioStatus GetStatus()
         {
             return status_;
         }
 
-        public DeviceStatus GetStatusForDescription()
+        public RadioStatus GetStatusForDescription()
         {
             return statusForDescription_;
         }

@@ -22,8 +22,8 @@ namespace WELVEMEX_LogicLayer
         /// May differ from GetId for a combo, which switches through one chosen child.
         /// </summary>
         string GetEnableDisableId();
-        DeviceStatus GetStatus();
-        DeviceStatus GetStatusForDescription();
+        RadioStatus GetStatus();
+        RadioStatus GetStatusForDescription();
         bool PreventXInTheSystrayIcon();
         bool IsPowered();
         AdapterType GetAdapterType();

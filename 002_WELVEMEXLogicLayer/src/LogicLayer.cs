@@ -206,7 +206,7 @@ namespace WELVEMEX_LogicLayer
 
                 case ActionType.TurnAllAdaptersOn:
                 {
-                    // AtLeastOneOff skips adapters whose status is NonManagable or Disabled, so an
+                    // AtLeastOneOff skips adapters whose status is DisabledF10 or DisabledHardwareButton, so an
                     // unpowered adapter in one of those states does not make this action Ready.
                     if (!adapters_.AtLeastOneOff)
                     {
@@ -231,7 +231,7 @@ namespace WELVEMEX_LogicLayer
                 case ActionType.ToggleIndependentControl:
                 {
                     // Hiding the independent controls is only ready when every adapter reports
-                    // TurnedOn; showing them is always Ready.
+                    // On; showing them is always Ready.
                     if (preferences_.ShowIndependentControls && !adapters_.AllOn)
                     {
                         reason = ActionAvailabilityReasonType.NotAllAdaptersOn;
@@ -331,7 +331,7 @@ namespace WELVEMEX_LogicLayer
         }
 
         /// <summary>
-        /// Unlike TurnOnAllAdapters, this skips by GetStatus() == TurnedOff rather than by
+        /// Unlike TurnOnAllAdapters, this skips by GetStatus() == Off rather than by
         /// IsPowered(), so the two bulk actions may judge the same adapter differently.
         /// </summary>
         public void TurnOffAllAdapters()
@@ -342,7 +342,7 @@ namespace WELVEMEX_LogicLayer
             string adaptersAttempted = "";
             foreach (var adapter in adapters_.Adapters)
             {
-                if (adapter.GetStatus() != DeviceStatus.TurnedOff)
+                if (adapter.GetStatus() != RadioStatus.Off)
                 {
                     adaptersAttempted = adaptersAttempted + "\"" + adapter.GetIdForLogging() + "\", ";
                     try
@@ -383,13 +383,13 @@ namespace WELVEMEX_LogicLayer
         #region Hardware callback
         // processor for Hardware_onAllRadioDevicesUpdated event
         // see AllRadioDevicesThread.cs that triggers this event on a background thread, and AllRadioDevices.cs that holds the resulting radioDeviceList
-        private void Hardware_onAllRadioDevicesUpdated(List<RadioHardware> radioDeviceList)
+        private void Hardware_onAllRadioDevicesUpdated(List<Radio> radioDeviceList)
         {
             // Each group is keyed by PowerSource, so radios sharing one power source fall into the
             // same group; a group of exactly one radio stays an individual adapter, two or more
             // become a combo adapter.
-            IEnumerable<Tuple<byte, IGrouping<byte, RadioHardware>>> radioDeviceListGroupedAsAdapters = from i in radioDeviceList group i by i.PowerSource into cards select
-                new Tuple<byte, IGrouping<byte, RadioHardware>>(cards.Key, cards);
+            IEnumerable<Tuple<byte, IGrouping<byte, Radio>>> radioDeviceListGroupedAsAdapters = from i in radioDeviceList group i by i.PowerSource into cards select
+                new Tuple<byte, IGrouping<byte, Radio>>(cards.Key, cards);
             Logger.WriteInfo("LogicLayer.Hardware_onAllRadioDevicesUpdated; radioDeviceList count = " + radioDeviceList.Count + ", Ling radios result count = " + radioDeviceListGroupedAsAdapters.Count());
 
             // replace adapters with empty collection - this should cause Presentation to update itself upon TriggerAdaptersChanged() event delivery
@@ -398,7 +398,7 @@ namespace WELVEMEX_LogicLayer
             // hardware may report an empty adapter list (for example when disconnecting WWAN broadband from the host)
             if (radioDeviceListGroupedAsAdapters.Count() != 0)
             {
-                List<RadioHardware> individualRadios = new List<RadioHardware>();
+                List<Radio> individualRadios = new List<Radio>();
                 List<IAdapter> combos = new List<IAdapter>();
                 foreach (var adapter in radioDeviceListGroupedAsAdapters)
                 {
@@ -414,7 +414,7 @@ namespace WELVEMEX_LogicLayer
                     // temporaly add all radios to an adapter so that we can summarize status after getting all radios
 
                     // build the combo radios into an adapter
-                    var listRadioHardware = new List<RadioHardware>();
+                    var listRadioHardware = new List<Radio>();
                     string deviceIds = "";    // device id string, just for debug/logging
                     IAdapter comboadapter = null;   // combo adapter surrogate to hold several (>= 2) radios pointing to the same power source
                     foreach (var comboCard in adapter.Item2)

@@ -8,11 +8,11 @@ namespace WELVEMEX_LogicLayer
     /// </summary>
     internal class StandardAdapter : IAdapter
     {
-        protected RadioHardware radio_;
+        protected Radio radio_;
         protected uint position_;
         protected bool comboed_;
 
-        public StandardAdapter(RadioHardware radio, uint position, bool comboed)
+        public StandardAdapter(Radio radio, uint position, bool comboed)
         {
             radio_ = radio;
             position_ = position;
@@ -34,12 +34,12 @@ namespace WELVEMEX_LogicLayer
             return radio_.DeviceId;
         }
 
-        public DeviceStatus GetStatus()
+        public RadioStatus GetStatus()
         {
-            return radio_.RadioStatus;
+            return radio_.Status;
         }
 
-        public DeviceStatus GetStatusForDescription()
+        public RadioStatus GetStatusForDescription()
         {
             return GetStatus();
         }
@@ -49,7 +49,7 @@ namespace WELVEMEX_LogicLayer
         /// </summary>
         public bool PreventXInTheSystrayIcon()
         {
-            return GetStatus() == DeviceStatus.DeviceRadioOn;
+            return GetStatus() == RadioStatus.On;
         }
 
         public bool IsPowered()
@@ -61,16 +61,16 @@ namespace WELVEMEX_LogicLayer
         {
             switch (radio_.Type)
             {
-                case RadioType.Bluetooth:
+                case RadioType.BlueTooth:
                     return AdapterType.BlueTooth;
 
-                case RadioType.Wlan:
+                case RadioType.WLAN:
                     return AdapterType.WLAN;
 
-                case RadioType.Wwan:
+                case RadioType.WWAN:
                     return AdapterType.WWAN;
 
-                case RadioType.Gps:
+                case RadioType.GPS:
                     return AdapterType.GPS;
 
                 // Any radio type beyond these four makes this throw, which also makes IsEqual

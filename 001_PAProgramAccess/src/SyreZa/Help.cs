@@ -5,7 +5,8 @@ using System.IO;
 namespace SyreZa
 {
     /// <summary>
-    /// Opens the program's help file, which lies in the program's folder.
+    /// Opens the program's help file, which lies in the program's folder; a topic is the id of
+    /// a section in it.
     /// </summary>
     public class Help
     {
@@ -34,14 +35,7 @@ namespace SyreZa
             }
             try
             {
-                if (topicId == null)
-                {
-                    Process.Start(path);
-                }
-                else
-                {
-                    Process.Start("hh.exe", "-mapid " + topicId + " \"" + path + "\"");
-                }
+                Process.Start(new Uri(path).AbsoluteUri + (topicId == null ? "" : "#" + topicId));
             }
             catch (System.Exception e)
             {

@@ -126,35 +126,35 @@ namespace WELVEMEX_Main
         {
             ActionAvailabilityReasonType reason;
 
-            // Each Turn All button is driven separately by its own availability. NotSupported
+            // Each Turn All button is driven separately by its own availability. NotAvailable
             // hides the button but leaves IsEnabled unchanged, and a value outside these three
             // leaves the button as it was.
-            switch (logic_.GetActionAvailability(ActionType.TurnAllOn, null, out reason))
+            switch (logic_.GetActionAvailability(ActionType.TurnAllAdaptersOn, null, out reason))
             {
-                case ActionAvailabilityType.Active:
+                case ActionAvailabilityType.Ready:
                     turnAllOnBtn.IsEnabled = true;
                     turnAllOnBtn.Visibility = System.Windows.Visibility.Visible;
                     break;
-                case ActionAvailabilityType.SupportedButUnavailable:
+                case ActionAvailabilityType.NotReady:
                     turnAllOnBtn.IsEnabled = false;
                     turnAllOnBtn.Visibility = System.Windows.Visibility.Visible;
                     break;
-                case ActionAvailabilityType.NotSupported:
+                case ActionAvailabilityType.NotAvailable:
                     turnAllOnBtn.Visibility = System.Windows.Visibility.Hidden;
                     break;
             }
 
-            switch (logic_.GetActionAvailability(ActionType.TurnAllOff, null, out reason))
+            switch (logic_.GetActionAvailability(ActionType.TurnAllAdaptersOff, null, out reason))
             {
-                case ActionAvailabilityType.Active:
+                case ActionAvailabilityType.Ready:
                     turnAllOffBtn.IsEnabled = true;
                     turnAllOffBtn.Visibility = System.Windows.Visibility.Visible;
                     break;
-                case ActionAvailabilityType.SupportedButUnavailable:
+                case ActionAvailabilityType.NotReady:
                     turnAllOffBtn.IsEnabled = false;
                     turnAllOffBtn.Visibility = System.Windows.Visibility.Visible;
                     break;
-                case ActionAvailabilityType.NotSupported:
+                case ActionAvailabilityType.NotAvailable:
                     turnAllOffBtn.Visibility = System.Windows.Visibility.Hidden;
                     break;
             }

@@ -54,10 +54,10 @@ namespace WELVEMEX_Main
 
         private void applyButton_Click(object sender, RoutedEventArgs e)
         {
-            // This starts as AVAILABLE so that saving without changing independent controls never
+            // This starts as Ready so that saving without changing independent controls never
             // needs the logic layer's approval.
-            ActionAvailabilityType actionAvailabilityType = ActionAvailabilityType.AVAILABLE;
-            ActionAvailabilityReasonType actionAvailabilityReason = ActionAvailabilityReasonType.UNKNOWN;
+            ActionAvailabilityType actionAvailabilityType = ActionAvailabilityType.Ready;
+            ActionAvailabilityReasonType actionAvailabilityReason = ActionAvailabilityReasonType.Unspecified;
 
             // An indeterminate (null) box skips the availability check. Convert.ToBoolean then
             // stores it as false.
@@ -67,11 +67,11 @@ namespace WELVEMEX_Main
                 {
                     // we're making a change of some sort -> let's get availability of said change
                     actionAvailabilityType = logic_.GetActionAvailability(
-                        ActionType.TOGGLE_INDEPENDENT_CONTROLS, null, out actionAvailabilityReason);
+                        ActionType.ToggleIndependentControl, null, out actionAvailabilityReason);
                 }
             }
 
-            if (ActionAvailabilityType.AVAILABLE == actionAvailabilityType)
+            if (ActionAvailabilityType.Ready == actionAvailabilityType)
             {
                 // While this flag is set, Preferences_Changed leaves the check boxes alone, so a
                 // Changed event raised mid-save cannot overwrite choices not yet copied into
@@ -104,7 +104,7 @@ namespace WELVEMEX_Main
                 String notificationMessage = "";
                 switch (actionAvailabilityReason)
                 {
-                    case ActionAvailabilityReasonType.RESIDUAL_POWER_IN_PRINTER:
+                    case ActionAvailabilityReasonType.NotAllAdaptersOn:
                         notificationMessage = WELVEMEX_Main.Properties.Resources.OLD_IndyChangeErrorInfo;
                         break;
 

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
-using IXVEVO.SyreZa;
+using SyreZa;
 
 namespace WELVEMEX_Main
 {
@@ -33,7 +33,7 @@ namespace WELVEMEX_Main
                 // A background thread does not keep the process alive once the application exits.
                 t.IsBackground = true;
                 t.Start();
-				SyreZa.Logger.Create(LoggerSource.Main);
+				SyreZa.Logger.Create(LoggerSource.WELVEMEX_Application);
 
                 SyreZa.Logger.WriteImportantInfo("WELVEMEX_Main started: version " + Assembly.GetExecutingAssembly().GetName().Version);
 

@@ -81,14 +81,14 @@ namespace WELVEMEX_Main
         {
             WELVEMEX_LogicLayer.ActionAvailabilityReasonType pReason;
             // Only the availability result is used here; the reason is ignored.
-            WELVEMEX_LogicLayer.ActionAvailabilityType enableAllDevicesActionAvailable = logic_.GetActionAvailability( WELVEMEX_LogicLayer.ActionType.TurnOnAll, null, out pReason );
+            WELVEMEX_LogicLayer.ActionAvailabilityType enableAllDevicesActionAvailable = logic_.GetActionAvailability( WELVEMEX_LogicLayer.ActionType.TurnAllAdaptersOn, null, out pReason );
             switch( enableAllDevicesActionAvailable )
             {
-                case WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute:
+                case WELVEMEX_LogicLayer.ActionAvailabilityType.Ready:
                     this.miAllOn.Enabled = true;
                     this.miAllOn.Visible = true;
                     break;
-                case WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableNoExecute:
+                case WELVEMEX_LogicLayer.ActionAvailabilityType.NotReady:
                     this.miAllOn.Enabled = false;
                     this.miAllOn.Visible = true;
                     break;
@@ -98,14 +98,14 @@ namespace WELVEMEX_Main
                     this.miAllOn.Visible = false;
                     break;
             }
-            WELVEMEX_LogicLayer.ActionAvailabilityType disableAllDevicesActionAvailable = logic_.GetActionAvailability( WELVEMEX_LogicLayer.ActionType.TurnOffAll, null, out pReason );
+            WELVEMEX_LogicLayer.ActionAvailabilityType disableAllDevicesActionAvailable = logic_.GetActionAvailability( WELVEMEX_LogicLayer.ActionType.TurnAllAdaptersOff, null, out pReason );
             switch( disableAllDevicesActionAvailable )
             {
-                case WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute:
+                case WELVEMEX_LogicLayer.ActionAvailabilityType.Ready:
                     this.miAllOff.Enabled = true;
                     this.miAllOff.Visible = true;
                     break;
-                case WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableNoExecute:
+                case WELVEMEX_LogicLayer.ActionAvailabilityType.NotReady:
                     this.miAllOff.Enabled = false;
                     this.miAllOff.Visible = true;
                     break;
@@ -151,8 +151,8 @@ namespace WELVEMEX_Main
                 string theAppendix = "";
                 string actionInformation = "";
                 WELVEMEX_LogicLayer.ActionAvailabilityReasonType pReason;
-                var enableActionAvailability = logic_.GetActionAvailability( WELVEMEX_LogicLayer.ActionType.TurnOn, adapter, out pReason );
-                var disableActionAvailability = logic_.GetActionAvailability( WELVEMEX_LogicLayer.ActionType.TurnOff, adapter, out pReason );
+                var enableActionAvailability = logic_.GetActionAvailability( WELVEMEX_LogicLayer.ActionType.TurnAdapterOn, adapter, out pReason );
+                var disableActionAvailability = logic_.GetActionAvailability( WELVEMEX_LogicLayer.ActionType.TurnAdapterOff, adapter, out pReason );
 
                 // Position 1, or any lower value, gets no suffix. Only a second or later adapter
                 // of the same kind gets " # n", for example " # 2".
@@ -169,7 +169,7 @@ namespace WELVEMEX_Main
                 }
 
                 // The separator is kept if at least one adapter allows a turn-on or turn-off
-                // action in any form, including AvailableNoExecute. This holds even when that
+                // action in any form, including NotReady. This holds even when that
                 // adapter gets no menu item.
                 if( !insertSeparator )
                 {
@@ -181,23 +181,23 @@ namespace WELVEMEX_Main
                 {
                     case WELVEMEX_LogicLayer.AdapterType.Combo:
                         actionInformation += string.Format( Properties.Resources.SYSTRAY_COMBO, theAppendix, getStatusString( adapter.GetStatus() ) );
-                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_COMBO_DEVICEID_ON, theAppendix );
                         }
-                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_COMBO_DEVICEID_OFF, theAppendix );
                         }
 
                         break;
-                    case WELVEMEX_LogicLayer.AdapterType.Bluetooth:
+                    case WELVEMEX_LogicLayer.AdapterType.BlueTooth:
                         actionInformation += string.Format( Properties.Resources.SYSTRAY_BLUETOOTH, theAppendix, getStatusString( adapter.GetStatus() ) );
-                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_BLUETOOTH_DEVICEID_ON, theAppendix );
                         }
-                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_BLUETOOTH_DEVICEID_OFF, theAppendix );
                         }
@@ -205,11 +205,11 @@ namespace WELVEMEX_Main
                         break;
                     case WELVEMEX_LogicLayer.AdapterType.GPS:
                         actionInformation += string.Format( Properties.Resources.SYSTRAY_GPS, theAppendix, getStatusString( adapter.GetStatus() ) );
-                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_GPS_DEVICEID_ON, theAppendix );
                         }
-                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_GPS_DEVICEID_OFF, theAppendix );
                         }
@@ -217,11 +217,11 @@ namespace WELVEMEX_Main
                         break;
                     case WELVEMEX_LogicLayer.AdapterType.WLAN:
                         actionInformation += string.Format( Properties.Resources.SYSTRAY_WLAN, theAppendix, getStatusString( adapter.GetStatus() ) );
-                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_WLAN_DEVICEID_ON, theAppendix );
                         }
-                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_WLAN_DEVICEID_OFF, theAppendix );
                         }
@@ -229,11 +229,11 @@ namespace WELVEMEX_Main
                         break;
                     case WELVEMEX_LogicLayer.AdapterType.WWAN:
                         actionInformation += string.Format( Properties.Resources.SYSTRAY_WWAN, theAppendix, getStatusString( adapter.GetStatus() ) );
-                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_WWAN_DEVICEID_ON, theAppendix );
                         }
-                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                        else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                         {
                             theTitle = string.Format( Properties.Resources.MAIN_WIN_TURN_WWAN_DEVICEID_OFF, theAppendix );
                         }
@@ -288,11 +288,11 @@ namespace WELVEMEX_Main
                 }
 
                 // An adapter gets a menu item only when its status allows switching and one action
-                // is AvailableExecute. Turn-on is preferred when both are, which matches how
+                // is Ready. Turn-on is preferred when both are, which matches how
                 // theTitle was chosen above.
                 if( IsDeviceEnabled( adapter ) )
                 {
-                    if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                    if( enableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                     {
                         // The id is copied into a local so that each click handler switches the
                         // adapter it was built for, not the last adapter in the loop.
@@ -305,7 +305,7 @@ namespace WELVEMEX_Main
                                                );
                         trayContextMenu.MenuItems.Add( menuItem );
                     }
-                    else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.AvailableExecute )
+                    else if( disableActionAvailability == WELVEMEX_LogicLayer.ActionAvailabilityType.Ready )
                     {
                         string powerSourceId = adapter.GetEnableDisableId();
                         menuItem = new MenuItem( theTitle
@@ -354,10 +354,10 @@ namespace WELVEMEX_Main
         }
         private static bool IsDeviceEnabled( WELVEMEX_LogicLayer.IAdapter adapter )
         {
-            PAProgramAccess.DeviceStatus adapterStatus = adapter.GetStatus();
-            // UNSUPPORTED, DISABLED_POWER, DISABLED_COMM and UNKNOWN all count as not switchable.
+            PAProgramAccess.RadioStatus adapterStatus = adapter.GetStatus();
+            // DisabledF10, DisabledHardwareButton, DisabledLanWlanSwitching and DisabledNoSIM all count as not switchable.
             // Every other status gets a menu item if an action is executable.
-            return ( adapterStatus != PAProgramAccess.DeviceStatus.UNSUPPORTED ) && ( adapterStatus != PAProgramAccess.DeviceStatus.DISABLED_POWER ) && ( adapterStatus != PAProgramAccess.DeviceStatus.DISABLED_COMM ) && ( adapterStatus != PAProgramAccess.DeviceStatus.UNKNOWN );
+            return ( adapterStatus != PAProgramAccess.RadioStatus.DisabledF10 ) && ( adapterStatus != PAProgramAccess.RadioStatus.DisabledHardwareButton ) && ( adapterStatus != PAProgramAccess.RadioStatus.DisabledLanWlanSwitching ) && ( adapterStatus != PAProgramAccess.RadioStatus.DisabledNoSIM );
         }
         protected void Preferences_Changed()
         {
@@ -378,17 +378,17 @@ namespace WELVEMEX_Main
         }
 
         /// <summary>
-        /// Any status other than ON or OFF is shown as the disabled text, including UNKNOWN and
-        /// UNSUPPORTED.
+        /// Any status other than On or Off is shown as the disabled text, including DisabledNoSIM and
+        /// DisabledF10.
         /// </summary>
-        private string getStatusString( PAProgramAccess.DeviceStatus ds )
+        private string getStatusString( PAProgramAccess.RadioStatus ds )
         {
             string localizedStringValue = "";
-            if( ds == PAProgramAccess.DeviceStatus.ON )
+            if( ds == PAProgramAccess.RadioStatus.On )
             {
                 localizedStringValue = Properties.Resources.SYSTRAY_ON;
             }
-            else if( ds == PAProgramAccess.DeviceStatus.OFF )
+            else if( ds == PAProgramAccess.RadioStatus.Off )
             {
                 localizedStringValue = Properties.Resources.SYSTRAY_OFF;
             }

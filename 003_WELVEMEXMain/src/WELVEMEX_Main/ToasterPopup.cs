@@ -60,7 +60,7 @@ namespace WELVEMEX_Main
       return formatString;
     }
 
-    private string GetStatusString(DeviceStatus ds)
+    private string GetStatusString(RadioStatus ds)
     {
       string deviceStatusString=Properties.Resources.TOASTER_DISABLED;
       // A missing status sets the out value to null, so the preset TOASTER_DISABLED does not
@@ -77,18 +77,18 @@ namespace WELVEMEX_Main
                                new Dictionary<AdapterType, string>{ { AdapterType.Combo,     Properties.Resources.TOASTER_COMBO },
                                                                                 { AdapterType.BlueTooth, Properties.Resources.TOASTER_BLUETOOTH },
                                                                                 { AdapterType.GPS,       Properties.Resources.TOASTER_GPS },
-                                                                                { AdapterType.Wlan,      Properties.Resources.TOASTER_WLAN },
-                                                                                { AdapterType.Wwan,      Properties.Resources.TOASTER_WWAN } };
+                                                                                { AdapterType.WLAN,      Properties.Resources.TOASTER_WLAN },
+                                                                                { AdapterType.WWAN,      Properties.Resources.TOASTER_WWAN } };
 
-    private static readonly Dictionary<DeviceStatus, string> _deviceStatusToString =
-                               new Dictionary<DeviceStatus, string> {{DeviceStatus.On, Properties.Resources.TOASTER_ON},
-                                                                                     {DeviceStatus.Off, Properties.Resources.TOASTER_OFF},
-                                                                                     {DeviceStatus.NotInserted, Properties.Resources.TOASTER_DISABLED},
-                                                                                     {DeviceStatus.RadioDisabled, Properties.Resources.TOASTER_DISABLED},
-                                                                                     {DeviceStatus.SlotPowerDisabled, Properties.Resources.TOASTER_DISABLED},
-                                                                                     {DeviceStatus.SlotEmpty, Properties.Resources.TOASTER_DISABLED},
-                                                                                     {DeviceStatus.SlotOff, Properties.Resources.TOASTER_DISABLED},
-                                                                                     {DeviceStatus.Unknown, Properties.Resources.TOASTER_DISABLED}};
+    private static readonly Dictionary<RadioStatus, string> _deviceStatusToString =
+                               new Dictionary<RadioStatus, string> {{RadioStatus.On, Properties.Resources.TOASTER_ON},
+                                                                                     {RadioStatus.Off, Properties.Resources.TOASTER_OFF},
+                                                                                     {RadioStatus.DisabledF10, Properties.Resources.TOASTER_DISABLED},
+                                                                                     {RadioStatus.DisabledHardwareButton, Properties.Resources.TOASTER_DISABLED},
+                                                                                     {RadioStatus.DisabledLanWlanSwitching, Properties.Resources.TOASTER_DISABLED},
+                                                                                     {RadioStatus.DisabledNoSIM, Properties.Resources.TOASTER_DISABLED},
+                                                                                     {RadioStatus.DisabledDeviceManager, Properties.Resources.TOASTER_DISABLED},
+                                                                                     {RadioStatus.DisabledMobilityCenter, Properties.Resources.TOASTER_DISABLED}};
 
     private SyreZa.ToasterDisplayer _toasterInfoDisplayer;
     private LogicLayer _logic;
@@ -103,7 +103,7 @@ namespace WELVEMEX_Main
     // A class to track adapters changes status
     class StatusStore
     {
-      private Dictionary<string, DeviceStatus> _previousStatus = new Dictionary<string,DeviceStatus>();
+      private Dictionary<string, RadioStatus> _previousStatus = new Dictionary<string,RadioStatus>();
 
       /// <summary>
       /// Examines statuses returned in adapters' items and returns only the ones that have changed since last call

@@ -52,7 +52,7 @@ namespace WELVEMEX_Main.WACustomControls
                 DSListItem dsListItem = new DSListItem(logic_, preferences_.ShowIndependentControls, adapter);
 
                 // configure the root adapter
-                if (adapter.GetAdapterType() == AdapterType.TombstonedAdapter)
+                if (adapter.GetAdapterType() == AdapterType.Combo)
                 {
                     // get the child adapters
                     ComboAdapter ca = (ComboAdapter)adapter;

@@ -49,23 +49,23 @@ namespace WELVEMEX_Main.WACustomControls
             // Uri constructor below.
             switch (this.adapter_.GetAdapterType())
             {
-                case AdapterType.HPDeviceComboAdapter:
+                case AdapterType.Combo:
                     deviceIcon = @"/WELVEMEX_Main;component/WACustomControls/Icons/Combo.png";
                     DeviceName = Properties.Resources.MAIN_WIN_COMBO_ADAPTER;
                     break;
-                case AdapterType.HPDeviceBluetoothAdapter:
+                case AdapterType.BlueTooth:
                     deviceIcon = @"/WELVEMEX_Main;component/WACustomControls/Icons/Bluetooth.png";
                     DeviceName = Properties.Resources.MAIN_WIN_BLUETOOTH_ADAPTER;
                     break;
-                case AdapterType.HPDeviceWlanAdapter:
+                case AdapterType.WLAN:
                     deviceIcon = @"/WELVEMEX_Main;component/WACustomControls/Icons/WirelessLan.png";
                     DeviceName = Properties.Resources.MAIN_WIN_WLAN_ADAPTER;
                     break;
-                case AdapterType.HPDeviceWwanAdapter:
+                case AdapterType.WWAN:
                     deviceIcon = @"/WELVEMEX_Main;component/WACustomControls/Icons/WirelessWan.png";
                     DeviceName = Properties.Resources.MAIN_WIN_WWAN_ADAPTER;
                     break;
-                case AdapterType.HPDeviceGpsAdapter:
+                case AdapterType.GPS:
                     deviceIcon = @"/WELVEMEX_Main;component/WACustomControls/Icons/GPS.png";
                     DeviceName = Properties.Resources.MAIN_WIN_GPS_ADAPTER;
                     break;
@@ -92,10 +92,10 @@ namespace WELVEMEX_Main.WACustomControls
             // Get line 3 of the UI
             switch (this.adapter_.GetStatusForDescription())
             {
-                case PAProgramAccess.DeviceStatus.NA:
+                case PAProgramAccess.RadioStatus.On:
                     this.DeviceDescription = Properties.Resources.OLD_ReasonNone;
                     break;
-                case PAProgramAccess.DeviceStatus.Off:
+                case PAProgramAccess.RadioStatus.Off:
                     // A device that belongs to a combo gets the child variant of the turned-off
                     // reason text.
                     if (this.adapter_.IsComboed())
@@ -107,22 +107,22 @@ namespace WELVEMEX_Main.WACustomControls
                         this.DeviceDescription = showIndependentControls ? Properties.Resources.OLD_ReasonTurnOff : Properties.Resources.OLD_ReasonTurnOff2;
                     }
                     break;
-                case PAProgramAccess.DeviceStatus.Setup:
+                case PAProgramAccess.RadioStatus.DisabledF10:
                     this.DeviceDescription = Properties.Resources.OLD_ReasonSetup;
                     break;
-                case PAProgramAccess.DeviceStatus.Button:
+                case PAProgramAccess.RadioStatus.DisabledHardwareButton:
                     this.DeviceDescription = Properties.Resources.OLD_ReasonButton;
                     break;
-                case PAProgramAccess.DeviceStatus.Switching:
+                case PAProgramAccess.RadioStatus.DisabledLanWlanSwitching:
                     this.DeviceDescription = Properties.Resources.OLD_ReasonLanWlanSwitching;
                     break;
-                case PAProgramAccess.DeviceStatus.NoSIM:
+                case PAProgramAccess.RadioStatus.DisabledNoSIM:
                     this.DeviceDescription = Properties.Resources.OLD_ReasonNoSIM;
                     break;
-                case PAProgramAccess.DeviceStatus.DevMgr:
+                case PAProgramAccess.RadioStatus.DisabledDeviceManager:
                     this.DeviceDescription = Properties.Resources.OLD_ReasonDevMgr;
                     break;
-                case PAProgramAccess.DeviceStatus.MobCtr:
+                case PAProgramAccess.RadioStatus.DisabledMobilityCenter:
                     this.DeviceDescription = Properties.Resources.OLD_ReasonMobCtr;
                     break;
             }
@@ -183,20 +183,20 @@ namespace WELVEMEX_Main.WACustomControls
             set { this.DeviceDescriptionTxt.Text = value; }
         }
 
-        public PAProgramAccess.DeviceStatus DeviceStatus
+        public PAProgramAccess.RadioStatus DeviceStatus
         {
             // The status is stored in the label's Tag; reading it before any status has been set
             // casts null to an enum and throws.
-            get { return (PAProgramAccess.DeviceStatus)this.DeviceStatusLbl.Tag; }
+            get { return (PAProgramAccess.RadioStatus)this.DeviceStatusLbl.Tag; }
             set
             {
                 switch (value)
                 {
-                    case PAProgramAccess.DeviceStatus.NA:
-                    case PAProgramAccess.DeviceStatus.MobCtr:
-                    case PAProgramAccess.DeviceStatus.DevMgr:
+                    case PAProgramAccess.RadioStatus.On:
+                    case PAProgramAccess.RadioStatus.DisabledMobilityCenter:
+                    case PAProgramAccess.RadioStatus.DisabledDeviceManager:
                         // A parent row in these states shows "on" and stays enabled only while at
-                        // least one child is NA or Off.
+                        // least one child is On or Off.
                         if (Children.Count > 0)
                         {
                             // IsEnabled starts false and any one qualifying child switches it on;
@@ -207,8 +207,8 @@ namespace WELVEMEX_Main.WACustomControls
                             {
                                 switch (child.DeviceStatus)
                                 {
-                                    case PAProgramAccess.DeviceStatus.NA:
-                                    case PAProgramAccess.DeviceStatus.Off:
+                                    case PAProgramAccess.RadioStatus.On:
+                                    case PAProgramAccess.RadioStatus.Off:
                                         this.IsEnabled = true;
                                         break;
                                 }
@@ -216,9 +216,9 @@ namespace WELVEMEX_Main.WACustomControls
                         }
                         else
                         {
-                            // Without children, only NA counts as enabled; MobCtr and DevMgr show
+                            // Without children, only On counts as enabled; DisabledMobilityCenter and DisabledDeviceManager show
                             // as disabled but the row stays enabled.
-                            if (value == PAProgramAccess.DeviceStatus.NA)
+                            if (value == PAProgramAccess.RadioStatus.On)
                             {
                                 DeviceStatusLbl.Content = Properties.Resources.DSLIST_ENABLED;
                             }
@@ -229,9 +229,9 @@ namespace WELVEMEX_Main.WACustomControls
                             this.IsEnabled = true;
                         }
                         break;
-                    case PAProgramAccess.DeviceStatus.Off:
+                    case PAProgramAccess.RadioStatus.Off:
                         DeviceStatusLbl.Content = Properties.Resources.MAIN_WIN_OFF;
-                        // An Off parent follows the same rule: enabled only if some child is NA or
+                        // An Off parent follows the same rule: enabled only if some child is On or
                         // Off, and always enabled when it has none.
                         this.IsEnabled = false;
                         if (Children.Count > 0)
@@ -240,8 +240,8 @@ namespace WELVEMEX_Main.WACustomControls
                             {
                                 switch (child.DeviceStatus)
                                 {
-                                    case PAProgramAccess.DeviceStatus.NA:
-                                    case PAProgramAccess.DeviceStatus.Off:
+                                    case PAProgramAccess.RadioStatus.On:
+                                    case PAProgramAccess.RadioStatus.Off:
                                         this.IsEnabled = true;
                                         break;
                                 }
@@ -252,10 +252,10 @@ namespace WELVEMEX_Main.WACustomControls
                             this.IsEnabled = true;
                         }
                         break;
-                    case PAProgramAccess.DeviceStatus.Setup:
-                    case PAProgramAccess.DeviceStatus.Button:
-                    case PAProgramAccess.DeviceStatus.Switching:
-                    case PAProgramAccess.DeviceStatus.NoSIM:
+                    case PAProgramAccess.RadioStatus.DisabledF10:
+                    case PAProgramAccess.RadioStatus.DisabledHardwareButton:
+                    case PAProgramAccess.RadioStatus.DisabledLanWlanSwitching:
+                    case PAProgramAccess.RadioStatus.DisabledNoSIM:
                         DeviceStatusLbl.Content = Properties.Resources.DSLIST_DISABLED;
                         this.IsEnabled = false;
                         break;
@@ -305,11 +305,11 @@ namespace WELVEMEX_Main.WACustomControls
         /// </summary>
         private bool IsStatusForDescriptionDisabled()
         {
-            PAProgramAccess.DeviceStatus status = adapter_.GetStatusForDescription();
-            return (status == PAProgramAccess.DeviceStatus.Setup) ||
-                    (status == PAProgramAccess.DeviceStatus.Button) ||
-                    (status == PAProgramAccess.DeviceStatus.Switching) ||
-                    (status == PAProgramAccess.DeviceStatus.NoSIM);
+            PAProgramAccess.RadioStatus status = adapter_.GetStatusForDescription();
+            return (status == PAProgramAccess.RadioStatus.DisabledF10) ||
+                    (status == PAProgramAccess.RadioStatus.DisabledHardwareButton) ||
+                    (status == PAProgramAccess.RadioStatus.DisabledLanWlanSwitching) ||
+                    (status == PAProgramAccess.RadioStatus.DisabledNoSIM);
         }
 
         public void UpdateDeviceAction()
@@ -323,11 +323,11 @@ namespace WELVEMEX_Main.WACustomControls
                 ActionAvailabilityReasonType reason;
                 // Turning on is checked first; when both actions are available the link offers
                 // only "turn on".
-                if (ActionAvailabilityType.Available == this.logic_.GetActionAvailability(ActionType.TURN_ON, this.adapter_, out reason))
+                if (ActionAvailabilityType.Ready == this.logic_.GetActionAvailability(ActionType.TurnAdapterOn, this.adapter_, out reason))
                 {
                     ShowActionLink(Properties.Resources.DSLIST_TURN_ON);
                 }
-                else if (ActionAvailabilityType.Available == this.logic_.GetActionAvailability(ActionType.TURN_OFF, this.adapter_, out reason))
+                else if (ActionAvailabilityType.Ready == this.logic_.GetActionAvailability(ActionType.TurnAdapterOff, this.adapter_, out reason))
                 {
                     ShowActionLink(Properties.Resources.DSLIST_TURN_OFF);
                 }

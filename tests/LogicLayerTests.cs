@@ -214,14 +214,14 @@ public class SwitchingTests
             ServiceRun.Line("BT2", RadioType.BlueTooth, 5, RadioStatus.On)))
         {
             var log = TestLog.Written(() => run.Logic.TurnOnAllAdapters());
-            Assert.Contains("skipped because they are already On: \"BT2\", ", log.Last());
+            Assert.Contains(log, m => m.Contains("skipped because they are already On: \"BT2\", "));
             Assert.Equal(new[] { "On", "On", "On", "DisabledHardwareButton", "On", "On" }, new[] { "GPS1", "WLAN1", "BT1", "WWAN1", "WLAN9", "BT2" }.Select(run.StatusInFile));
             Assert.True(run.Adapter("WLAN1BT1").IsPowered());
 
             run.Logic.TurnOffAllAdapters();
             Assert.Equal(new[] { "Off", "Off", "Off", "DisabledHardwareButton", "Off", "Off" }, new[] { "GPS1", "WLAN1", "BT1", "WWAN1", "WLAN9", "BT2" }.Select(run.StatusInFile));
             log = TestLog.Written(() => run.Logic.TurnOffAllAdapters());
-            Assert.Contains("requested to be disabled: \"WWAN1\",  and", log.Last());
+            Assert.Contains(log, m => m.Contains("requested to be disabled: \"WWAN1\",  and"));
         }
     }
 

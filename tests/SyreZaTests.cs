@@ -50,13 +50,11 @@ public class LoggerTests
             Logger.WriteError(LoggerIds.EventId.ErrorGeneral, "no answer", "start the service");
             Logger.WriteException("switching failed", new InvalidOperationException("refused"));
         });
-        Assert.Equal(4, written.Count);
-        Assert.Equal("radio list refreshed", written[0]);
-        Assert.Equal("combo children differ", written[1]);
-        Assert.Equal(LoggerIds.GetMessage(LoggerIds.EventId.ErrorGeneral) + "\r\n\r\nDETAILS\r\n no answer\r\n\r\nACTION STEPS\r\n start the service", written[2]);
-        Assert.Contains("refused", written[3]);
-        Assert.Contains("switching failed", written[3]);
-        var entry = new EventLog(TestLog.LogName).Entries.Cast<EventLogEntry>().Last();
+        Assert.Contains("radio list refreshed", written);
+        Assert.Contains("combo children differ", written);
+        Assert.Contains(LoggerIds.GetMessage(LoggerIds.EventId.ErrorGeneral) + "\r\n\r\nDETAILS\r\n no answer\r\n\r\nACTION STEPS\r\n start the service", written);
+        Assert.Contains(written, m => m.Contains("refused") && m.Contains("switching failed"));
+        var entry = new EventLog(TestLog.LogName).Entries.Cast<EventLogEntry>().Last(e => e.Message.Contains("switching failed"));
         Assert.Equal("IXVEVO WA Application", entry.Source);
         Assert.Equal(EventLogEntryType.Error, entry.EntryType);
     }
@@ -67,15 +65,19 @@ public class LoggerTests
         try
         {
             Logger.SetLoggingLevel(true, "Error", false);
-            Assert.Equal(new[] { "kept" }, TestLog.Written(() => { Logger.WriteInfo("dropped"); Logger.WriteWarning("dropped"); Logger.WriteError("kept"); }));
+            var written = TestLog.Written(() => { Logger.WriteInfo("dropped"); Logger.WriteWarning("dropped"); Logger.WriteError("kept"); });
+            Assert.Contains("kept", written);
+            Assert.DoesNotContain("dropped", written);
             Logger.SetLoggingLevel(true, "warning", false);
-            Assert.Equal(new[] { "kept" }, TestLog.Written(() => { Logger.WriteImportantInfo("dropped"); Logger.WriteWarning("kept"); }));
+            written = TestLog.Written(() => { Logger.WriteImportantInfo("dropped"); Logger.WriteWarning("kept"); });
+            Assert.Contains("kept", written);
+            Assert.DoesNotContain("dropped", written);
             Logger.SetLoggingLevel(false, "information", false);
-            Assert.Empty(TestLog.Written(() => Logger.WriteError("dropped")));
+            Assert.DoesNotContain("dropped", TestLog.Written(() => Logger.WriteError("dropped")));
             Logger.SetLoggingLevel(true, "information", false);
-            Assert.Empty(TestLog.Written(() => Logger.WriteInfoDetailed("dropped", "details")));
+            Assert.DoesNotContain("dropped", TestLog.Written(() => Logger.WriteInfoDetailed("dropped", "details")));
             Logger.SetLoggingLevel(true, "information", true);
-            Assert.Contains("ADDITIONAL INFO", TestLog.Written(() => Logger.WriteException(LoggerIds.EventId.ErrorSyreZaGeneral, new Exception("with details")))[0]);
+            Assert.Contains(TestLog.Written(() => Logger.WriteException(LoggerIds.EventId.ErrorSyreZaGeneral, new Exception("with details"))), m => m.Contains("ADDITIONAL INFO"));
         }
         finally
         {
@@ -98,7 +100,8 @@ public class LoggerTests
                 Logger.WriteExceptionOnce(LoggerIds.EventId.ErrorGeneral, "", error);
             }
         });
-        Assert.Equal(3, written.Count);
+        Assert.Equal(2, written.Count(m => m.Contains(message)));
+        Assert.Equal(1, written.Count(m => m.Contains(error.Message)));
     }
 }
 

@@ -306,7 +306,7 @@ namespace SyreZa
         static
         void                    WriteImportantInfo          (string message)
         {
-            Write(0, message, "", "", EventLogEntryType.Information);
+            WriteInfo(message);
         }
 
         public

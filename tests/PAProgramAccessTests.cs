@@ -157,7 +157,8 @@ public class HistoryRowTests
             Assert.Equal(SystemState.S3, entry.SystemState);
             Assert.Equal(BatteryState.Discharging, entry.BatteryState);
             Assert.Equal(Guid.Empty, entry.PowerPlan);
-            Assert.Null(entry.Radios);
+            Assert.Empty(entry.Radios);
+            Assert.True(entry.StateEquals(entry.Clone()));
         }
     }
 }
@@ -229,7 +230,9 @@ public class StateComparisonTests
         Assert.True(settings.AreSettingsIdenticalTo(clone));
         clone.SleepModeInMinutesDC = 15;
         Assert.False(settings.AreSettingsIdenticalTo(clone));
-        Assert.True(settings.AreSettingsIdenticalTo(null));
+        Assert.False(settings.AreSettingsIdenticalTo(null));
+        Assert.False(((SimplePowerPlanSettings)null).AreSettingsIdenticalTo(settings));
+        Assert.True(((SimplePowerPlanSettings)null).AreSettingsIdenticalTo(null));
     }
 }
 

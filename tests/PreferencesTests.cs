@@ -115,6 +115,11 @@ public class PreferencesTests : IDisposable
         Assert.Equal(Guid.Empty, (Guid)preferences.Plan);
         user.SetValue("TestTimeout", 150, RegistryValueKind.DWord);
         Assert.Equal(150, (int)preferences.Timeout);
+
+        user.SetValue("TestShowTray", 1, RegistryValueKind.DWord);
+        bool showTray = true;
+        user.ReadBool("TestShowTray", ref showTray);
+        Assert.True(showTray);
     }
 
     [Fact]

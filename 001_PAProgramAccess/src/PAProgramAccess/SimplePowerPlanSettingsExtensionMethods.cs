@@ -6,9 +6,9 @@ namespace PAProgramAccess
     {
         public static bool AreSettingsIdenticalTo(this SimplePowerPlanSettings thisSetting, SimplePowerPlanSettings other)
         {
-            // If either side is null, the result is true.
+            // If either side is null, the settings are identical only when both are.
             if (thisSetting == null || other == null)
-                return true;
+                return thisSetting == other;
 
             // The plan and all six AC/DC values must be equal. A change in any one of them makes
             // the settings differ.

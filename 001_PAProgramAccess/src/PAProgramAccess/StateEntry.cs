@@ -78,6 +78,11 @@ namespace PAProgramAccess
         /// <param name="dataReader">Data reader to consume.</param>
         public StateEntry(SQLiteDataReader dataReader)
         {
+            // Radios and displays are not part of this row and start empty, to be filled
+            // separately by the caller.
+            this.Radios = new List<Radio>();
+            this.Displays = new List<DisplayInformation>();
+
             // Any parse or read failure is logged and swallowed, so a bad row yields a partly
             // filled entry: every field read before the failing column is set, and the rest keep
             // their defaults.
@@ -106,10 +111,6 @@ namespace PAProgramAccess
                 this.PanelPowerMW = (uint)dataReader.GetInt32(12);
                 this.AverageMW = (uint)dataReader.GetInt32(13);
                 this.AverageChargeMW = (uint)dataReader.GetInt32(14);
-                // Radios and displays are not part of this row and start empty, to be filled
-                // separately by the caller.
-                this.Radios = new List<Radio>();
-                this.Displays = new List<DisplayInformation>();
             }
             catch (Exception e)
             {

@@ -7,12 +7,12 @@ namespace SyreZa
     public static class GenericExtensionMethods
     {
         /// <summary>
-        /// Intersect yields distinct elements, so lists that hold duplicates can compare unequal
-        /// even when their contents are the same.
+        /// Each element must occur as often in the one sequence as in the other, in any order.
         /// </summary>
         public static bool SameElements<TSource>(this IEnumerable<TSource> first, IEnumerable<TSource> second)
         {
-            return first.Count() == second.Count() && first.Intersect( second).Count() == first.Count();
+            EqualityComparer<TSource> comparer = EqualityComparer<TSource>.Default;
+            return first.Count() == second.Count() && first.All(e => first.Count(f => comparer.Equals(f, e)) == second.Count(s => comparer.Equals(s, e)));
         }
 
         /// <summary>

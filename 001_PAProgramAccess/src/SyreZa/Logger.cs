@@ -51,7 +51,7 @@ namespace SyreZa
         {   get; set;
         }
 
-        private static          Hashtable _htWrittenMessages = new Hashtable();
+        private static          Hashtable _htWrittenMessages = Hashtable.Synchronized(new Hashtable());
 
         protected
         Logger                  (LoggerSource loggerSource)

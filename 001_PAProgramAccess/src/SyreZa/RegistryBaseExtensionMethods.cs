@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Microsoft.Win32;
 using SyreZa;
 
@@ -29,6 +30,10 @@ namespace SyreZa
                 {
                     Logger.WriteException(LoggerIds.EventId.ErrorSyreZaGeneral, ex);
                 }
+                catch (InvalidCastException ex)
+                {
+                    Logger.WriteException(LoggerIds.EventId.ErrorSyreZaGeneral, ex);
+                }
             }
         }
 
@@ -46,9 +51,13 @@ namespace SyreZa
             {
                 try
                 {
-                    value = Double.Parse((string)regVal);
+                    value = Double.Parse((string)regVal, CultureInfo.InvariantCulture);
                 }
                 catch (FormatException ex)
+                {
+                    Logger.WriteException(LoggerIds.EventId.ErrorSyreZaGeneral, ex);
+                }
+                catch (InvalidCastException ex)
                 {
                     Logger.WriteException(LoggerIds.EventId.ErrorSyreZaGeneral, ex);
                 }

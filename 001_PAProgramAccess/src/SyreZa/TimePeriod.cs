@@ -55,7 +55,7 @@ namespace SyreZa
 			// The first piece runs from Start to the next midnight, so only the first and last
 			// pieces can be partial days.
 			startn = startn.Date.AddDays(1);
-			if (startn>End)
+			if (startn>=End)
 			{
 				l.Add(new TimePeriod(Start, End));
 			}
@@ -98,7 +98,7 @@ namespace SyreZa
 			}
 			while (startn.DayOfWeek != DayOfWeek.Monday);
 
-			if (startn > End)
+			if (startn >= End)
 			{
 				l.Add(new TimePeriod(Start, End));
 			}
@@ -147,7 +147,11 @@ namespace SyreZa
 					l.Add(new TimePeriod(startn, startn.AddMonths(1)));
 					startn = startn.AddMonths(1);
 				}
-				l.Add(new TimePeriod(startn, End));
+				// A period that ends on the first of the next month has no trailing piece.
+				if (startn < End)
+				{
+					l.Add(new TimePeriod(startn, End));
+				}
 			}
 
 			return l;

@@ -20,13 +20,13 @@ namespace SyreZa.EDMS
         }
 
         /// <summary>
-        /// The XML is written as UTF-8 and decoded back to a string from the whole stream.
+        /// The XML is written as UTF-8 without a byte-order mark and decoded back to a string from the whole stream.
         /// </summary>
         public static string SerializeDisplay(this Display display)
         {
             using (MemoryStream stream = new MemoryStream())
             {
-                using (XmlTextWriter writer = new XmlTextWriter(stream, Encoding.UTF8))
+                using (XmlTextWriter writer = new XmlTextWriter(stream, new UTF8Encoding(false)))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(Display));
                     serializer.Serialize(writer, display);

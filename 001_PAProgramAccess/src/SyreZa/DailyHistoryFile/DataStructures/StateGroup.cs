@@ -31,6 +31,11 @@ namespace SyreZa.DailyHistoryFile.DataStructures
             return other.State.Equals(State) && other.Powerplan.Equals(Powerplan) && other.PowerSource.Equals(PowerSource);
         }
 
+        public override int GetHashCode()
+        {
+            return State.GetHashCode() ^ Powerplan.GetHashCode() ^ PowerSource.GetHashCode();
+        }
+
         #region IComparable<StateGroup> Members
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Text.RegularExpressions;
+using ixvevo.BRANEREX.UI.Business;
 using Xunit;
 
 /// <summary>
@@ -59,5 +60,17 @@ public class ProgramBuildTests
         Assert.True(File.Exists(Path.Combine(folder, "WA_tray_32_on.ico")));
         Assert.True(File.Exists(Path.Combine(folder, "WA_tray_32_off.ico")));
         Assert.True(File.Exists(Path.Combine(folder, "WELVEMEX_Help.htm")));
+    }
+}
+
+public class WindowHelperTests
+{
+    [Fact]
+    public void IsInFindsAValueOrNullInTheCheckList()
+    {
+        Assert.True("WLAN".IsIn("GPS", "WLAN"));
+        Assert.False("WWAN".IsIn("GPS", "WLAN"));
+        Assert.True(Extensions.IsIn<string>(null, "GPS", null));
+        Assert.False(Extensions.IsIn<string>(null, "GPS"));
     }
 }

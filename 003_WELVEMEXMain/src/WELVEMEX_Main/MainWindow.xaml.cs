@@ -166,9 +166,9 @@ namespace WELVEMEX_Main
 
             // inform user and shut down the application
             MessageBox.Show(WELVEMEX_Main.Properties.Resources.ERROR_UPDATE_DATA_FAILURE, WELVEMEX_Main.Properties.Resources.APP_TITLE, MessageBoxButton.OK, MessageBoxImage.Hand);
-            // Close is cancelled by MainWindow_Closing and only hides the window, so this call by
-            // itself does not end the application.
-            this.Close();
+            // Close would be cancelled by MainWindow_Closing and only hide the window, so the
+            // application is shut down instead.
+            Application.Current.Shutdown();
         }
 
         #endregion Logic events handling

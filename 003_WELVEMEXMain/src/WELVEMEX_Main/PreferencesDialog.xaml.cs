@@ -24,6 +24,7 @@ namespace WELVEMEX_Main
 
             // Keeps the dialog in step if the preferences change elsewhere while it is open.
             preferences_.Changed += new WAPreferences.PreferencesChangedEvent(Preferences_Changed);
+            Closed += (sender, e) => preferences_.Changed -= Preferences_Changed;
 
             Preferences_Changed();
 

@@ -27,6 +27,15 @@ namespace WELVEMEX_Main
             }
             catch(Exception Ex)
             {
+                // Two launches close together can both get here, so the event is created now and
+                // only the launch that created it goes on; the other signals it and ends.
+                bool createdNew;
+                evh = new EventWaitHandle(false, EventResetMode.AutoReset, evhName, out createdNew);
+                if (!createdNew)
+                {
+                    evh.Set();
+                    return;
+                }
                 // Only the first instance reaches this point; it starts the listener thread before
                 // the WPF application is created.
                 Thread t = new Thread(Activator);
@@ -55,9 +64,10 @@ namespace WELVEMEX_Main
                 notifier.WaitOne();
                 // The window must be shown on the UI thread, so the call is marshalled through the
                 // application dispatcher.
-                Application.Current.Dispatcher.Invoke(new ThreadStart(() =>
+                // Before the application and its main window exist there is nothing to show yet.
+                Application.Current?.Dispatcher.Invoke(new ThreadStart(() =>
                 {
-                    (Application.Current.MainWindow as MainWindow).ShowAsDialog();
+                    (Application.Current.MainWindow as MainWindow)?.ShowAsDialog();
                 }));
                 SyreZa.Logger.WriteWarning("SingleInstanceWrapper.OnStartupNextInstance; an instance of the application is already running");
             }

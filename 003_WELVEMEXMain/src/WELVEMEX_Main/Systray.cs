@@ -144,6 +144,8 @@ namespace WELVEMEX_Main
             trayContextMenu.MenuItems.Add( miOpenWA );
             var separator = new MenuItem( "-" );
             trayContextMenu.MenuItems.Add( separator );
+            // The tooltip starts empty, so no adapter line of the previous list is left in it.
+            trayIcon.Text = ss;
             foreach( var adapter in adapters )
             {
                 System.Windows.Forms.MenuItem menuItem = null;
@@ -334,6 +336,7 @@ namespace WELVEMEX_Main
             try
             {
                 _assembly = Assembly.GetExecutingAssembly();
+                System.Drawing.Icon replacedIcon = trayIcon.Icon;
                 // The "on" icon is shown if any adapter reports PreventXInTheSystrayIcon;
                 // otherwise the "off" icon is used. An empty adapter list therefore shows "off".
                 if( adapters.Any( a => a.PreventXInTheSystrayIcon() ) )
@@ -345,6 +348,13 @@ namespace WELVEMEX_Main
                 {
                     _imageStream = _assembly.GetManifestResourceStream( "WELVEMEX_Main.Images.Icons.WA_tray_32_off.ico" );
                     trayIcon.Icon = new System.Drawing.Icon( _imageStream, System.Windows.Forms.SystemInformation.SmallIconSize.Width, System.Windows.Forms.SystemInformation.SmallIconSize.Height );
+                }
+                // The icon keeps its own copy of the image, so the stream and the replaced icon
+                // are released.
+                _imageStream.Dispose();
+                if( replacedIcon != null )
+                {
+                    replacedIcon.Dispose();
                 }
             }
             catch

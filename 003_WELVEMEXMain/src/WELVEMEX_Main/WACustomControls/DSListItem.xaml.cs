@@ -296,6 +296,8 @@ namespace WELVEMEX_Main.WACustomControls
             this.ActionLink.Inlines.Clear();
             this.ActionLink.Inlines.Add(text);
             this.ActionLink.IsEnabled = true;
+            this.DeviceActionLbl.IsEnabled = true;
+            this.DeviceActionLbl.ClearValue(TextBlock.ForegroundProperty);
             this.DeviceActionLbl.Visibility = System.Windows.Visibility.Visible;
         }
 

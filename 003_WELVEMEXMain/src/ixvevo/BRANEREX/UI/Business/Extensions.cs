@@ -26,7 +26,7 @@ namespace ixvevo.BRANEREX.UI.Business
             {
                 foreach (T item in checkList)
                 {
-                    if (value.Equals(item))
+                    if (Equals(value, item))
                     {
                         shouldBeInserted = true;
                         break;
@@ -146,9 +146,13 @@ namespace ixvevo.BRANEREX.UI.Business
             {
                 return ((FrameworkElement)element);
             }
-            else if (VisualTreeHelper.GetChildrenCount(element) > 0)
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
             {
-                return TryFindChild(VisualTreeHelper.GetChild(element, 0), name);
+                FrameworkElement result = TryFindChild(VisualTreeHelper.GetChild(element, i), name);
+                if (result != null)
+                {
+                    return result;
+                }
             }
             return null;
         }
@@ -186,7 +190,8 @@ namespace ixvevo.BRANEREX.UI.Business
             {
                 indexFound = true;
                 ListBoxItem listBoxItem = (ListBoxItem)listbox.ItemContainerGenerator.ContainerFromIndex(i);
-                if (listBoxItem.IsMouseOverTarget(getPosition))
+                // Items scrolled out of a virtualizing list have no container.
+                if (listBoxItem != null && listBoxItem.IsMouseOverTarget(getPosition))
                 {
                     index = i;
                     indexFound = false;

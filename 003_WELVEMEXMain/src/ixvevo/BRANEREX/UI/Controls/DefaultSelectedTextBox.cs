@@ -17,7 +17,8 @@ namespace ixvevo.BRANEREX.UI.Controls
 		protected override void OnGotFocus(RoutedEventArgs e)
 		{
 			this.SelectAll();
-			_firstFocus = true;
+			// Only focus given by a mouse click is followed by the mouse-up that undoes the selection.
+			_firstFocus = Mouse.LeftButton == MouseButtonState.Pressed;
 			base.OnGotFocus(e);
 		}
 

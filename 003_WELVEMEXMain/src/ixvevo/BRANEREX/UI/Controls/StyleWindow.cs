@@ -171,19 +171,22 @@ namespace ixvevo.BRANEREX.UI.Controls
 
         public StyleWindow()
         {
-            // The command objects are replaced and their class bindings registered again on every
-            // construction. The static properties always point to the latest instances.
-            _closeCommand = new RoutedCommand("CloseCommand", typeof(StyleWindow));
-            CommandManager.RegisterClassCommandBinding(typeof(StyleWindow), new CommandBinding(_closeCommand, OnCloseCommand));
+            // The command objects are created and their class bindings registered by the first
+            // construction only; every window shares them.
+            if (_closeCommand == null)
+            {
+                _closeCommand = new RoutedCommand("CloseCommand", typeof(StyleWindow));
+                CommandManager.RegisterClassCommandBinding(typeof(StyleWindow), new CommandBinding(_closeCommand, OnCloseCommand));
 
-            _minimizeCommand = new RoutedCommand("MinimizeCommand", typeof(StyleWindow));
-            CommandManager.RegisterClassCommandBinding(typeof(StyleWindow), new CommandBinding(_minimizeCommand, OnMinimizeCommand));
+                _minimizeCommand = new RoutedCommand("MinimizeCommand", typeof(StyleWindow));
+                CommandManager.RegisterClassCommandBinding(typeof(StyleWindow), new CommandBinding(_minimizeCommand, OnMinimizeCommand));
 
-            _maximizeCommand = new RoutedCommand("MaximizeCommand", typeof(StyleWindow));
-            CommandManager.RegisterClassCommandBinding(typeof(StyleWindow), new CommandBinding(_maximizeCommand, OnMaximizeCommand));
+                _maximizeCommand = new RoutedCommand("MaximizeCommand", typeof(StyleWindow));
+                CommandManager.RegisterClassCommandBinding(typeof(StyleWindow), new CommandBinding(_maximizeCommand, OnMaximizeCommand));
 
-            _restoreCommand = new RoutedCommand("RestoreCommand", typeof(StyleWindow));
-            CommandManager.RegisterClassCommandBinding(typeof(StyleWindow), new CommandBinding(_restoreCommand, OnRestoreCommand));
+                _restoreCommand = new RoutedCommand("RestoreCommand", typeof(StyleWindow));
+                CommandManager.RegisterClassCommandBinding(typeof(StyleWindow), new CommandBinding(_restoreCommand, OnRestoreCommand));
+            }
 
             // With no standard chrome, the template's PART_ elements provide the caption, move and
             // resize behaviour.
@@ -340,13 +343,9 @@ namespace ixvevo.BRANEREX.UI.Controls
             AddMouseDownEventHandlerToUIElement("PART_SizeSouthEastLine", (sender, e) => DragSize(SizeDirection.SouthEast));
             AddMouseDownEventHandlerToUIElement("PART_SizeSouthWestLine", (sender, e) => DragSize(SizeDirection.SouthWest));
 
-            // The shadow margin is added each time the template is applied, so repeated
-            // applications grow the window by 20 each time.
-            if (ApplyTemplate())
-            {
-                Width += ControlTemplateOuterShadowSize;
-                Height += ControlTemplateOuterShadowSize;
-            }
+            // The template's outer shadow is added to the size each time the template is applied.
+            Width += ControlTemplateOuterShadowSize;
+            Height += ControlTemplateOuterShadowSize;
 
             // right-to-left cultures get the caption buttons mirrored
             string cultureName = CultureInfo.CurrentCulture.Name;

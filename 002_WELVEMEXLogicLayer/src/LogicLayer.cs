@@ -392,8 +392,8 @@ namespace WELVEMEX_LogicLayer
                 new Tuple<byte, IGrouping<byte, Radio>>(cards.Key, cards);
             Logger.WriteInfo("LogicLayer.Hardware_onAllRadioDevicesUpdated; radioDeviceList count = " + radioDeviceList.Count + ", Ling radios result count = " + radioDeviceListGroupedAsAdapters.Count());
 
-            // replace adapters with empty collection - this should cause Presentation to update itself upon TriggerAdaptersChanged() event delivery
-            adapters_ = new AdapterContainer();   
+            // fill a new collection and replace adapters with it once it is complete, so readers never see a half-filled one - this should cause Presentation to update itself upon TriggerAdaptersChanged() event delivery
+            AdapterContainer adapters = new AdapterContainer();
 
             // hardware may report an empty adapter list (for example when disconnecting WWAN broadband from the host)
             if (radioDeviceListGroupedAsAdapters.Count() != 0)
@@ -422,19 +422,18 @@ namespace WELVEMEX_LogicLayer
                         deviceIds += comboCard.DeviceId;
                         listRadioHardware.Add(comboCard);
                     }
-                    // Combo positions are numbered from AdaptersCombo.Count + 1, but adapters_ was
-                    // just replaced by an empty container and combos are only loaded after this
-                    // loop, so the count here is always 0 and every combo gets position 1.
-                    comboadapter = new ComboAdapter(listRadioHardware, (uint)(adapters_.AdaptersCombo.Count + 1));
+                    // Combo positions are numbered from the combos built so far, so the second gets 2.
+                    comboadapter = new ComboAdapter(listRadioHardware, (uint)(combos.Count + 1));
                     combos.Add(comboadapter);
                 }
 
                 // load radios that are not combo locked
-                adapters_.LoadRadios(individualRadios, false, "Individual Adapters");
+                adapters.LoadRadios(individualRadios, false, "Individual Adapters");
 
                 // load combo adapters
-                adapters_.LoadAdapters(combos, false, "Combo Adapters");
+                adapters.LoadAdapters(combos, false, "Combo Adapters");
             }
+            adapters_ = adapters;
 
             // The adapter list event must come before the availability event so handlers query
             // availability against the new list.

@@ -157,17 +157,18 @@ namespace WELVEMEX_LogicLayer
             {
                 // If the key does not exist reg is null, the next line throws, and defaults are
                 // restored with a false result.
-                RegistryKey reg = Registry.CurrentUser.OpenSubKey(RegKeyPath_WELVEMEX, true);
+                using (RegistryKey reg = Registry.CurrentUser.OpenSubKey(RegKeyPath_WELVEMEX, true))
+                {
+                    // The registry stores "hide/disable" flags, so a value of 1 means false here and
+                    // any other number means true; a missing value fails the int cast and sends
+                    // execution to the catch.
+                    Boolean showTrayIcon = ((int)reg.GetValue("HideSysTray") == 1) ? (!true) : true;    // note inverted logic for first 4 variables
+                    Boolean showSystrayBalloons = ((int)reg.GetValue("DisableBalloons") == 1) ? (!true) : true; 
+                    Boolean showFirstSystrayBalloon = ((int)reg.GetValue("DisableFirstBalloon") == 1) ? (!true) : true; 
+                    Boolean showIndependentControls = ((int)reg.GetValue("NoSWInput") == 1) ? (!true) : true; 
 
-                // The registry stores "hide/disable" flags, so a value of 1 means false here and
-                // any other number means true; a missing value fails the int cast and sends
-                // execution to the catch.
-                Boolean showTrayIcon = ((int)reg.GetValue("HideSysTray") == 1) ? (!true) : true;    // note inverted logic for first 4 variables
-                Boolean showSystrayBalloons = ((int)reg.GetValue("DisableBalloons") == 1) ? (!true) : true; 
-                Boolean showFirstSystrayBalloon = ((int)reg.GetValue("DisableFirstBalloon") == 1) ? (!true) : true; 
-                Boolean showIndependentControls = ((int)reg.GetValue("NoSWInput") == 1) ? (!true) : true; 
-
-                SetValues(showTrayIcon, showSystrayBalloons, showFirstSystrayBalloon, showIndependentControls);
+                    SetValues(showTrayIcon, showSystrayBalloons, showFirstSystrayBalloon, showIndependentControls);
+                }
 
                 // The monitor is created only once, so later re-reads triggered by it do not
                 // register a second watcher.
@@ -217,15 +218,16 @@ namespace WELVEMEX_LogicLayer
                 RegistryKey reg = Registry.CurrentUser;
      
                 // CreateSubKey makes sure the path exists before it is opened for writing.
-                reg.CreateSubKey(RegKeyPath_WELVEMEX, RegistryKeyPermissionCheck.ReadWriteSubTree);
-                reg = reg.OpenSubKey(RegKeyPath_WELVEMEX, true);
-
-                // The values are written inverted, 1 meaning hidden or disabled, to match what
-                // ReadPreferencesFromRegistry expects.
-                reg.SetValue("HideSysTray", showIcon_ ? 0 : 1, RegistryValueKind.DWord);
-                reg.SetValue("DisableBalloons", showStatusChangeMessages_ ? 0 : 1, RegistryValueKind.DWord);
-                reg.SetValue("DisableFirstBalloon", showInitialStatusMessages_ ? 0 : 1, RegistryValueKind.DWord);
-                reg.SetValue("NoSWInput", showIndependentControls_ ? 0 : 1, RegistryValueKind.DWord);
+                reg.CreateSubKey(RegKeyPath_WELVEMEX, RegistryKeyPermissionCheck.ReadWriteSubTree).Close();
+                using (reg = reg.OpenSubKey(RegKeyPath_WELVEMEX, true))
+                {
+                    // The values are written inverted, 1 meaning hidden or disabled, to match what
+                    // ReadPreferencesFromRegistry expects.
+                    reg.SetValue("HideSysTray", showIcon_ ? 0 : 1, RegistryValueKind.DWord);
+                    reg.SetValue("DisableBalloons", showStatusChangeMessages_ ? 0 : 1, RegistryValueKind.DWord);
+                    reg.SetValue("DisableFirstBalloon", showInitialStatusMessages_ ? 0 : 1, RegistryValueKind.DWord);
+                    reg.SetValue("NoSWInput", showIndependentControls_ ? 0 : 1, RegistryValueKind.DWord);
+                }
             }
             catch
             {

@@ -74,7 +74,7 @@ namespace WELVEMEX_Main
             {
                 // Moving focus to the properties button keeps keyboard focus from being left on a
                 // Turn All button that gets disabled.
-                propretiesBtn.Focus();
+                propertiesBtn.Focus();
             };
 
             preferences_ = preferences;
@@ -279,9 +279,7 @@ namespace WELVEMEX_Main
                 {
                     // The heartbeat is sent only while the window is visible, so a window hidden
                     // to the tray never signals the hardware layer.
-                    var hardware = Hardware.Instance();
-
-                    hardware.ApplicationIsVisible();
+                    Hardware.Instance().ApplicationIsVisible();
                 }
             }
             catch (Exception)

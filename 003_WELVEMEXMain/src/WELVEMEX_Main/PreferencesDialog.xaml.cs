@@ -133,7 +133,7 @@ namespace WELVEMEX_Main
 
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow.ShowHelp(15);
+            MainWindow.ShowHelp(MainWindow.PropertiesHelpId);
         }
 
         private void aboutButton_Click(object sender, RoutedEventArgs e)

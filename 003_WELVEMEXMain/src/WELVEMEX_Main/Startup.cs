@@ -12,8 +12,6 @@ namespace WELVEMEX_Main
     {
         const string evhName = "SingleInstanceGuestWA-AC11A4A2-A747-4dba-AEE5-4F38EE750245";
 
-        static Action ad;
-
         [STAThread]
         public static void Main(string[] args)
         {
@@ -25,7 +23,7 @@ namespace WELVEMEX_Main
                 evh = EventWaitHandle.OpenExisting(evhName);
                 evh.Set();
             }
-            catch(Exception Ex)
+            catch(Exception)
             {
                 // Two launches close together can both get here, so the event is created now and
                 // only the launch that created it goes on; the other signals it and ends.
@@ -48,7 +46,7 @@ namespace WELVEMEX_Main
 
                 App app = new App();
 
-                Application.Current.Resources.Source = Application.Current.Resources.Source = new Uri("/WELVEMEX_Main;component/App.xaml", UriKind.Relative);
+                Application.Current.Resources.Source = new Uri("/WELVEMEX_Main;component/App.xaml", UriKind.Relative);
 
                 app.Run();                                             
             }          

@@ -134,8 +134,8 @@ namespace WELVEMEX_Main
         {
             var adapters = logic_.Adapters;
 
-            string ss = "";
-            string previousss = "";
+            string toolTipText = "";
+            string previousToolTipText = "";
             bool moreAdaptersAddedThanWeHaveSpaceFor = false;
             bool insertSeparator = false;
             // The menu is rebuilt from scratch on every change. The fixed items miOpenWA, miAllOn
@@ -145,7 +145,7 @@ namespace WELVEMEX_Main
             var separator = new MenuItem( "-" );
             trayContextMenu.MenuItems.Add( separator );
             // The tooltip starts empty, so no adapter line of the previous list is left in it.
-            trayIcon.Text = ss;
+            trayIcon.Text = toolTipText;
             foreach( var adapter in adapters )
             {
                 System.Windows.Forms.MenuItem menuItem = null;
@@ -165,7 +165,7 @@ namespace WELVEMEX_Main
 
                 // Adapter lines are separated by CRLF only after the first line has been added.
                 // This newline counts toward the length check below.
-                if( ss.Length > 0 )
+                if( toolTipText.Length > 0 )
                 {
                     actionInformation += "\r\n";
                 }
@@ -253,20 +253,20 @@ namespace WELVEMEX_Main
                         // would make the text reach 64 characters. After that,
                         // moreAdaptersAddedThanWeHaveSpaceFor stops any further tooltip text for
                         // the rest of the loop.
-                        if( ss.Length + actionInformation.Length >= toolTipMaxLength )
+                        if( toolTipText.Length + actionInformation.Length >= toolTipMaxLength )
                         {
                             // The appended "more" marker can push the text past the cap. If the
                             // setter then throws, the catch block rebuilds the text from
-                            // previousss.
-                            ss += "\r\n" + Properties.Resources.SYSTRAY_TOOLTIP_MORE;
-                            trayIcon.Text = ss;
+                            // previousToolTipText.
+                            toolTipText += "\r\n" + Properties.Resources.SYSTRAY_TOOLTIP_MORE;
+                            trayIcon.Text = toolTipText;
                             moreAdaptersAddedThanWeHaveSpaceFor = true;
                         }
                         else
                         {
-                            previousss = ss;
-                            ss += actionInformation;
-                            trayIcon.Text = ss;
+                            previousToolTipText = toolTipText;
+                            toolTipText += actionInformation;
+                            trayIcon.Text = toolTipText;
                         }
                     }
                 }
@@ -278,9 +278,9 @@ namespace WELVEMEX_Main
                         // then appends the "more" marker. If even that is too long, the second
                         // ArgumentException is swallowed and the tooltip keeps its last accepted
                         // value.
-                        ss = previousss;
-                        ss += "\r\n" + Properties.Resources.SYSTRAY_TOOLTIP_MORE;
-                        trayIcon.Text = ss;
+                        toolTipText = previousToolTipText;
+                        toolTipText += "\r\n" + Properties.Resources.SYSTRAY_TOOLTIP_MORE;
+                        trayIcon.Text = toolTipText;
                         moreAdaptersAddedThanWeHaveSpaceFor = true;
                     }
                     catch( System.ArgumentException )

@@ -343,7 +343,7 @@ namespace WELVEMEX_Main.WACustomControls
         // Event handlers
         private void ActionLink_KeyUp(object sender, KeyEventArgs e)
         {            
-            if (e.Key == Key.Space || e.Key == Key.Return || e.Key == Key.Return)
+            if (e.Key == Key.Space || e.Key == Key.Return)
             {
                 (sender as Hyperlink).DoClick();
                 (sender as Hyperlink).MoveFocus(new TraversalRequest(FocusNavigationDirection.Previous));

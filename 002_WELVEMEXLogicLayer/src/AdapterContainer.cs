@@ -31,7 +31,7 @@ namespace WELVEMEX_LogicLayer
                 m_lstAllAdapters.InsertRange(0, AdaptersWWAN);
                 m_lstAllAdapters.InsertRange(0, AdaptersWLAN);
                 m_lstAllAdapters.InsertRange(0, AdaptersGPS);
-                m_lstAllAdapters.InsertRange(0, AdaptersBluethooth);
+                m_lstAllAdapters.InsertRange(0, AdaptersBluetooth);
 
                 return m_lstAllAdapters;
             }
@@ -40,7 +40,7 @@ namespace WELVEMEX_LogicLayer
         /// <summary>
         /// These return copies, so callers cannot alter the internal lists.
         /// </summary>
-        public virtual List<IAdapter> AdaptersBluethooth { get { return new List<IAdapter>(adaptersBluethooth_); } }
+        public virtual List<IAdapter> AdaptersBluetooth { get { return new List<IAdapter>(adaptersBluetooth_); } }
         public virtual List<IAdapter> AdaptersWLAN { get { return new List<IAdapter>(adaptersWLAN_); } }
         public virtual List<IAdapter> AdaptersWWAN { get { return new List<IAdapter>(adaptersWWAN_); } }
         public virtual List<IAdapter> AdaptersGPS { get { return new List<IAdapter>(adaptersGPS_); } }
@@ -116,7 +116,7 @@ namespace WELVEMEX_LogicLayer
         #endregion
 
         #region Container manipulation
-        private List<IAdapter> adaptersBluethooth_ = new List<IAdapter>();
+        private List<IAdapter> adaptersBluetooth_ = new List<IAdapter>();
         private List<IAdapter> adaptersWLAN_ = new List<IAdapter>();
         private List<IAdapter> adaptersWWAN_ = new List<IAdapter>();
         private List<IAdapter> adaptersGPS_ = new List<IAdapter>();
@@ -163,7 +163,7 @@ namespace WELVEMEX_LogicLayer
                     switch (radio.Type)
                     {
                         case RadioType.BlueTooth:
-                            adapters = adaptersBluethooth_;
+                            adapters = adaptersBluetooth_;
                             break;
 
                         case RadioType.WLAN:
@@ -248,7 +248,7 @@ namespace WELVEMEX_LogicLayer
                     switch (adapter.GetAdapterType())
                     {
                         case AdapterType.BlueTooth:
-                            adapterList = adaptersBluethooth_;
+                            adapterList = adaptersBluetooth_;
                             break;
 
                         case AdapterType.WLAN:

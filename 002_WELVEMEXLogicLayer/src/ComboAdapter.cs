@@ -23,10 +23,9 @@ namespace WELVEMEX_LogicLayer
 
                 if (radios.Count > 0)
                 {
-                    // Despite its name, this is true when any non-logical child is in a settled
-                    // state other than hardware-off or unavailable, not when all are
-                    // transitioning.
-                    var allInitiallyTransitioning = radios.Any(r => r.Status != RadioStatus.DisabledHardwareButton && r.Status != RadioStatus.DisabledF10 && r.Status != RadioStatus.DisabledLanWlanSwitching && r.Status != RadioStatus.DisabledNoSIM && !r.IsLogicalDevice);
+                    // True when any non-logical child is in none of the four states that make
+                    // a radio not switchable (F10, hardware button, LAN/WLAN switching, no SIM).
+                    var anyChildSwitchable = radios.Any(r => r.Status != RadioStatus.DisabledHardwareButton && r.Status != RadioStatus.DisabledF10 && r.Status != RadioStatus.DisabledLanWlanSwitching && r.Status != RadioStatus.DisabledNoSIM && !r.IsLogicalDevice);
                     // Throws InvalidOperationException if every child is a logical device, since
                     // First has no match.
                     var arbitrarilyChosenRadio = radios.First(r => !r.IsLogicalDevice);
@@ -39,8 +38,8 @@ namespace WELVEMEX_LogicLayer
                     // status through GetStatus.
                     status_ = powered_ ? RadioStatus.On : RadioStatus.Off;
                     // The description status shows the chosen child's own status, which may be
-                    // transitional, unless some child is settled.
-                    statusForDescription_ = allInitiallyTransitioning ? status_ : arbitrarilyChosenRadio.Status;
+                    // a disabled one, unless some child is switchable.
+                    statusForDescription_ = anyChildSwitchable ? status_ : arbitrarilyChosenRadio.Status;
                     // Any child that is fully on keeps the systray icon free of the off mark, even
                     // if the chosen child is off.
                     preventXInTheSystrayIcon_ = radios.Any(r => r.Status == RadioStatus.On);

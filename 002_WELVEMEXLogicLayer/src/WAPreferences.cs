@@ -162,10 +162,10 @@ namespace WELVEMEX_LogicLayer
                     // The registry stores "hide/disable" flags, so a value of 1 means false here and
                     // any other number means true; a missing value fails the int cast and sends
                     // execution to the catch.
-                    Boolean showTrayIcon = ((int)reg.GetValue("HideSysTray") == 1) ? (!true) : true;    // note inverted logic for first 4 variables
-                    Boolean showSystrayBalloons = ((int)reg.GetValue("DisableBalloons") == 1) ? (!true) : true; 
-                    Boolean showFirstSystrayBalloon = ((int)reg.GetValue("DisableFirstBalloon") == 1) ? (!true) : true; 
-                    Boolean showIndependentControls = ((int)reg.GetValue("NoSWInput") == 1) ? (!true) : true; 
+                    Boolean showTrayIcon = (int)reg.GetValue(RegKeyName_HideSysTray) != 1;    // note inverted logic for first 4 variables
+                    Boolean showSystrayBalloons = (int)reg.GetValue(RegKeyName_DisableBalloons) != 1; 
+                    Boolean showFirstSystrayBalloon = (int)reg.GetValue(RegKeyName_DisableFirstBalloon) != 1; 
+                    Boolean showIndependentControls = (int)reg.GetValue(RegKeyName_NoSWInput) != 1; 
 
                     SetValues(showTrayIcon, showSystrayBalloons, showFirstSystrayBalloon, showIndependentControls);
                 }
@@ -223,10 +223,10 @@ namespace WELVEMEX_LogicLayer
                 {
                     // The values are written inverted, 1 meaning hidden or disabled, to match what
                     // ReadPreferencesFromRegistry expects.
-                    reg.SetValue("HideSysTray", showIcon_ ? 0 : 1, RegistryValueKind.DWord);
-                    reg.SetValue("DisableBalloons", showStatusChangeMessages_ ? 0 : 1, RegistryValueKind.DWord);
-                    reg.SetValue("DisableFirstBalloon", showInitialStatusMessages_ ? 0 : 1, RegistryValueKind.DWord);
-                    reg.SetValue("NoSWInput", showIndependentControls_ ? 0 : 1, RegistryValueKind.DWord);
+                    reg.SetValue(RegKeyName_HideSysTray, showIcon_ ? 0 : 1, RegistryValueKind.DWord);
+                    reg.SetValue(RegKeyName_DisableBalloons, showStatusChangeMessages_ ? 0 : 1, RegistryValueKind.DWord);
+                    reg.SetValue(RegKeyName_DisableFirstBalloon, showInitialStatusMessages_ ? 0 : 1, RegistryValueKind.DWord);
+                    reg.SetValue(RegKeyName_NoSWInput, showIndependentControls_ ? 0 : 1, RegistryValueKind.DWord);
                 }
             }
             catch

@@ -245,7 +245,7 @@ public class PmcBucketTests
         Assert.Equal(500, bucket.GetMilliWatts(null));
         Assert.Equal(500 / .85, bucket.GetMilliWatts(new PMCCalibrationData(1, 0, true)), 6);
         Assert.Equal((250 - 10) / .85, bucket.GetMilliWatts(new PMCCalibrationData(2, 10, true)), 6);
-        Assert.Equal(10000, bucket.LenghtInMS);
+        Assert.Equal(10000, bucket.LengthInMS);
         Assert.False(bucket.IsOverflow);
     }
 
@@ -255,7 +255,7 @@ public class PmcBucketTests
         var overflow = new PMCData.Bucket(-1, 10, 1000, false, false);
         Assert.True(overflow.IsOverflow);
         Assert.Equal(0, overflow.GetMilliWatts(new PMCCalibrationData(1, 0, true)));
-        Assert.Equal(0, overflow.LenghtInMS);
+        Assert.Equal(0, overflow.LengthInMS);
         Assert.True(new PMCData.Bucket(10, -1, 1000, false, false).IsOverflow);
         Assert.Equal(0, new PMCData.Bucket(0, 0, 1000, false, false).GetMilliWatts(null));
     }

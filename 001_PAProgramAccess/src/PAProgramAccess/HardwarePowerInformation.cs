@@ -63,7 +63,7 @@ namespace PAProgramAccess
             /// Sample count times sample rate. 10 samples at 1000 ms give 10000 ms. An overflowed
             /// bucket gives 0.
             /// </summary>
-            public long LenghtInMS
+            public long LengthInMS
             {
                 get
                 {

@@ -74,10 +74,9 @@ namespace PAProgramAccess
 
         public static List<Radio> Clone(this List<Radio> radios)
         {
-            // ToList below runs the deferred Select once, so the returned list holds its own Radio
+            // ToList runs the deferred Select once, so the returned list holds its own Radio
             // objects.
-            var clonedRadios = radios.Select(r => r.Clone());
-            return clonedRadios.ToList();
+            return radios.Select(r => r.Clone()).ToList();
         }
 
 

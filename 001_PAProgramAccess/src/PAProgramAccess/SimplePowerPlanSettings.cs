@@ -48,9 +48,9 @@ namespace PAProgramAccess
         ///</summary>
         public SimplePowerPlanSettings Clone()
         {
-            var obj = new SimplePowerPlanSettings()
+            return new SimplePowerPlanSettings()
             {
-                PowerPlan = new Guid(this.PowerPlan.ToByteArray()),
+                PowerPlan = this.PowerPlan,
                 DisplayOffInMinutesAC = this.DisplayOffInMinutesAC,
                 SleepModeInMinutesAC = this.SleepModeInMinutesAC,
                 BrightnessPercentAC = this.BrightnessPercentAC,
@@ -58,8 +58,6 @@ namespace PAProgramAccess
                 SleepModeInMinutesDC = this.SleepModeInMinutesDC,
                 BrightnessPercentDC = this.BrightnessPercentDC
             };
-
-            return obj;
         }
     }
 }

@@ -25,7 +25,7 @@ public class ProgramBuildTests
         {
             root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
         }
-        var names = Directory.GetFiles(Path.Combine(root, "003_WELVEMEXMain", "src"), "*", SearchOption.AllDirectories)
+        var names = Directory.GetFiles(Path.Combine(root, "WELVEMEX_Main", "src"), "*", SearchOption.AllDirectories)
             .Where(f => (f.EndsWith(".cs") || f.EndsWith(".xaml")) && !f.EndsWith("Designer.cs") && !f.Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar))
             .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"(?:Properties\.|p:)Resources\.(\w+)").Cast<Match>().Select(m => m.Groups[1].Value))
             .Distinct().ToList();

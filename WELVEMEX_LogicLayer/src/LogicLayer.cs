@@ -382,7 +382,7 @@ namespace WELVEMEX_LogicLayer
 
         #region Hardware callback
         // processor for Hardware_onAllRadioDevicesUpdated event
-        // see AllRadioDevicesThread.cs that triggers this event on a background thread, and AllRadioDevices.cs that holds the resulting radioDeviceList
+        // see Hardware.AllRadioDevicesThread, which triggers this event on a background thread with the resulting radioDeviceList
         private void Hardware_onAllRadioDevicesUpdated(List<Radio> radioDeviceList)
         {
             // Each group is keyed by PowerSource, so radios sharing one power source fall into the
@@ -415,11 +415,9 @@ namespace WELVEMEX_LogicLayer
 
                     // build the combo radios into an adapter
                     var listRadioHardware = new List<Radio>();
-                    string deviceIds = "";    // device id string, just for debug/logging
                     IAdapter comboadapter = null;   // combo adapter surrogate to hold several (>= 2) radios pointing to the same power source
                     foreach (var comboCard in adapter.Item2)
                     {
-                        deviceIds += comboCard.DeviceId;
                         listRadioHardware.Add(comboCard);
                     }
                     // Combo positions are numbered from the combos built so far, so the second gets 2.

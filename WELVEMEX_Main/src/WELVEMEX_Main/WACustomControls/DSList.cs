@@ -60,9 +60,9 @@ namespace WELVEMEX_Main.WACustomControls
                     // add the child adapter ListItem a subitem 
                     foreach (IAdapter a in ca.Adapters)
                     {
-                        DSListItem subFilterItem = new DSListItem(logic_, preferences_.ShowIndependentControls, a);
-                        dsListItem.Children.Add(subFilterItem);
-                        subFilterItem.ShowActionColumn = preferences_.ShowIndependentControls;
+                        DSListItem childItem = new DSListItem(logic_, preferences_.ShowIndependentControls, a);
+                        dsListItem.Children.Add(childItem);
+                        childItem.ShowActionColumn = preferences_.ShowIndependentControls;
                     }
                 }
                 stackDSListItems_.Children.Add(dsListItem);  
